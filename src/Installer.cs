@@ -402,8 +402,7 @@ namespace Quavarel.Resilver.Installer
 		private void CreateShortcut(Environment.SpecialFolder folder, string targetPath, string workDir, string iconPath, string shortcutFileName)
 		{
 			string targetLinkPath = Path.Combine(Environment.GetFolderPath(folder), $"{shortcutFileName}.lnk");
-			var shellType = Type.GetTypeFromCLSID(new Guid("72C24DD5-D70A-438B-8A42-98424B88AFB8"));
-			var shell = (IWshRuntimeLibrary.WshShell)Activator.CreateInstance(shellType);
+			var shell = new IWshRuntimeLibrary.WshShell();
 			var shortcut = shell.CreateShortcut(targetLinkPath) as IWshRuntimeLibrary.IWshShortcut;
 			shortcut.TargetPath = targetPath;
 			shortcut.IconLocation = iconPath;
