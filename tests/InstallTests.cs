@@ -123,13 +123,14 @@ namespace Quavarel.Resilver.Installer.Tests
 			var listener = new HttpListener();
 			listener.Prefixes.Add(prefix);
 			listener.Start();
+			byte[] served = File.ReadAllBytes(SilverlightInstaller);
 			Task.Run(() =>
 			{
 				while (listener.IsListening)
 				{
 					var context = listener.GetContext();
 					if (context.Request.Url.AbsolutePath == "/Silverlight_x64.exe")
-						context.Response.OutputStream.Write(File.ReadAllBytes(SilverlightInstaller), 0, (int)new FileInfo(SilverlightInstaller).Length);
+						context.Response.OutputStream.Write(served, 0, served.Length);
 					else
 						context.Response.StatusCode = 404;
 					context.Response.Close();
