@@ -281,19 +281,19 @@ namespace Quavarel.Resilver.Installer
                     tbLicenseKey.Focus();
                     return;
                 }
+            }
 
-                var slRuntime = tbSlRuntime.Text.Trim();
+            var slRuntime = tbSlRuntime.Text.Trim();
 
-                // An empty path passes. A non-empty one must point to an existing file.
-                if (!string.IsNullOrEmpty(slRuntime) && !File.Exists(slRuntime))
-                {
-                    _logger.Error("Silverlight installer not found at \"" + slRuntime + "\"");
-                    tbSlRuntime.SelectAll();
-                    MessageBox.Show("The specified Silverlight installer could not be found or accessed. Please choose a different file.", "Invalid Configuration", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                    ShowSlRuntimeInput(true);
-                    tbSlRuntime.Focus();
-                    return;
-                }
+            // An empty path passes. A non-empty one must point to an existing file.
+            if (!string.IsNullOrEmpty(slRuntime) && !File.Exists(slRuntime))
+            {
+                _logger.Error("Silverlight installer not found at \"" + slRuntime + "\"");
+                tbSlRuntime.SelectAll();
+                MessageBox.Show("The specified Silverlight installer could not be found or accessed. Please choose a different file.", "Invalid Configuration", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                ShowSlRuntimeInput(true);
+                tbSlRuntime.Focus();
+                return;
             }
 
             string startupUrl = tbStartupUrl.Text.Trim();

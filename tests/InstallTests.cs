@@ -169,6 +169,10 @@ namespace Quavarel.Resilver.Installer.Tests
 			File.WriteAllText(notAnInstaller, "no plug-in here");
 			var form = Show(installer);
 
+			var missing = InstallTrial(form, Path.Combine(Root, "missing", "Silverlight_x64.exe"), "OK", "OK");
+			Assert.Equal(new[] { "Confirm Trial installation", "Invalid Configuration" }, missing);
+			Assert.DoesNotContain("Install started", Log(installer));
+
 			var captions = InstallTrial(form, notAnInstaller, "OK", "OK");
 			Assert.Equal("Resilver for Broken Installation Failed", captions[1]);
 			Assert.Contains("[ERR] Silverlight installation failed. Code 0", Log(installer));

@@ -64,17 +64,20 @@ namespace Quavarel.Resilver.Installer.Tests
 
 		/// <summary>
 		/// Runs the action while each dialog that opens is answered with the next of the given
-		/// buttons, then waits until all are answered; returns the captions of the dialogs.
+		/// buttons, then waits until all are answered; returns the captions of the dialogs. A dialog
+		/// that cannot be answered is closed after a minute and fails the test.
 		/// </summary>
 		public static List<string> Answering(Action action, params string[] buttons)
 		{
 			var captions = new List<string>();
 			var answers = new Queue<string>(buttons);
 			var timer = new Timer { Interval = 50 };
+			var watch = Stopwatch.StartNew();
 			timer.Tick += (s, e) =>
 			{
 				var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
 				var button = dialog?.Controls.OfType<Button>().FirstOrDefault(b => b.Text == answers.Peek());
+				if (button == null && watch.Elapsed > TimeSpan.FromSeconds(60)) dialog?.Close();
 				if (button == null) return;
 				captions.Add(dialog.Text);
 				answers.Dequeue();
@@ -83,7 +86,6 @@ namespace Quavarel.Resilver.Installer.Tests
 			};
 			timer.Start();
 			action();
-			var watch = Stopwatch.StartNew();
 			while (answers.Count > 0 && watch.Elapsed < TimeSpan.FromSeconds(60))
 			{
 				Application.DoEvents();
