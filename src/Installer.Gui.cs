@@ -321,18 +321,20 @@ namespace Quavarel.Resilver.Installer
                 }
             }
 
-            // Installation runs off the UI thread. BeginInvoke posts each state report back to the
-            // UI thread, because controls may only be touched there.
+            // Installation runs off the UI thread, so the boxes are read here. BeginInvoke posts each
+            // state report back to the UI thread, because controls may only be touched there.
+            var installInfo = new InstallInfo
+            {
+                Version = _installer.SourceVersion,
+                SlInstallerPath = tbSlRuntime.Text.Trim(),
+                StartupUrl = tbStartupUrl.Text.Trim(),
+                LicenseKey = tbLicenseKey.Text.Trim(),
+                InstallDate = DateTime.UtcNow
+            };
+
             Task.Run(() =>
             {
-                _installer.Install(new InstallInfo
-                {
-                    Version = _installer.SourceVersion,
-                    SlInstallerPath = tbSlRuntime.Text.Trim(),
-                    StartupUrl = tbStartupUrl.Text.Trim(),
-                    LicenseKey = tbLicenseKey.Text.Trim(),
-                    InstallDate = DateTime.UtcNow
-                }, state =>
+                _installer.Install(installInfo, state =>
                 {
                     BeginInvoke(new MethodInvoker(() =>
                     {
@@ -380,12 +382,14 @@ namespace Quavarel.Resilver.Installer
                 return;
             }
 
+            var installInfo = new InstallInfo
+            {
+                SlInstallerPath = tbSlRuntime.Text
+            };
+
             Task.Run(() =>
             {
-                _installer.Uninstall(new InstallInfo
-                {
-                    SlInstallerPath = tbSlRuntime.Text
-                }, state =>
+                _installer.Uninstall(installInfo, state =>
                 {
                     BeginInvoke(new MethodInvoker(() =>
                     {
@@ -648,11 +652,12 @@ namespace Quavarel.Resilver.Installer
         /// </summary>
         private void llLicenseAgreement_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            var form = new FormLicenseAgreement();
-
-            if (form.ShowDialog() == DialogResult.OK)
+            using (var form = new FormLicenseAgreement())
             {
-                cbAccept.Checked = true;
+                if (form.ShowDialog() == DialogResult.OK)
+                {
+                    cbAccept.Checked = true;
+                }
             }
         }
 
