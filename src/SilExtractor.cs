@@ -35,10 +35,12 @@ namespace Quavarel.Resilver.Installer
 				WindowStyle = ProcessWindowStyle.Hidden,
 				UseShellExecute = false
 			};
-			var process = new Process() { StartInfo = startInfo };
-			process.Start();
-			process.WaitForExit();
-			return process.ExitCode;
+			using (var process = new Process() { StartInfo = startInfo })
+			{
+				process.Start();
+				process.WaitForExit();
+				return process.ExitCode;
+			}
 		}
 
 		public static InstallSlRuntimeResult InstallSlRuntime(string silexPath, string fileName, string targetPath)
