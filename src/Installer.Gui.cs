@@ -326,8 +326,8 @@ namespace Quavarel.Resilver.Installer
             var installInfo = new InstallInfo
             {
                 Version = _installer.SourceVersion,
-                SlInstallerPath = tbSlRuntime.Text.Trim(),
-                StartupUrl = tbStartupUrl.Text.Trim(),
+                SlInstallerPath = slRuntime,
+                StartupUrl = startupUrl,
                 LicenseKey = tbLicenseKey.Text.Trim(),
                 InstallDate = DateTime.UtcNow
             };
