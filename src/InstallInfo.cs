@@ -41,15 +41,15 @@ namespace Quavarel.Resilver.Installer
 			return ret;
 		}
 
-		public static void Write(string installInfoPath, InstallInfo settings)
+		public static void Write(string installInfoPath, InstallInfo installInfo)
 		{
 			var doc = new XDocument(
 				new XElement(RootElemName,
-				new XElement("Version", settings.Version.ToString(3)),
-				new XElement("SlInstallerPath", settings.SlInstallerPath),
-				new XElement("StartupUrl", settings.StartupUrl),
-				new XElement("LicenseKey", settings.LicenseKey),
-				new XElement("InstallDate", settings.InstallDate.ToString("O"))
+				new XElement("Version", installInfo.Version.ToString(3)),
+				new XElement("SlInstallerPath", installInfo.SlInstallerPath),
+				new XElement("StartupUrl", installInfo.StartupUrl),
+				new XElement("LicenseKey", installInfo.LicenseKey),
+				new XElement("InstallDate", installInfo.InstallDate.ToString("O"))
 				));
 
 			Directory.CreateDirectory(Path.GetDirectoryName(installInfoPath));

@@ -30,7 +30,7 @@ namespace Quavarel.Resilver.Installer
 		private readonly string _sourceDir;
 		private readonly string _defaultExe;
 		private readonly string _targetExe;
-		private readonly string _installInfo;
+		private readonly string _installInfoFile;
 		private readonly string _settingsFile;
 		private readonly string _includeDir;
 		private readonly string _shortcutIconFile;
@@ -56,7 +56,7 @@ namespace Quavarel.Resilver.Installer
 			_defaultExe = Path.Combine(_targetDir, "Quavarel.Resilver.exe");
 			_appProcessName = string.IsNullOrWhiteSpace(cleanAppName) ? DefaultAppProcessName : $"{DefaultAppProcessName}.{cleanAppName}";
 			_targetExe = Path.Combine(_targetDir, $"{_appProcessName}.exe");
-			_installInfo = Path.Combine(_targetDir, InstallInfoFileName);
+			_installInfoFile = Path.Combine(_targetDir, InstallInfoFileName);
 			SourceVersion = sourceVersion ?? throw new ArgumentNullException(nameof(sourceVersion));
 			ShortcutIconFile = File.Exists(_shortcutIconFile) ? _shortcutIconFile : string.Empty;
 
@@ -90,7 +90,7 @@ namespace Quavarel.Resilver.Installer
 
 		public InstallInfo GetCurrentInstallInfo()
 		{
-			return InstallInfoManager.Load(_installInfo);
+			return InstallInfoManager.Load(_installInfoFile);
 		}
 
 		public const string SlInstallerFileSearch = "Silverlight_x64*.exe";
@@ -182,9 +182,9 @@ namespace Quavarel.Resilver.Installer
 			}
 		}
 
-		public void Install(InstallInfo settings, Action<InstallState> stateChangeAction)
+		public void Install(InstallInfo installInfo, Action<InstallState> stateChangeAction)
 		{
-			if (settings == null) throw new ArgumentNullException(nameof(settings));
+			if (installInfo == null) throw new ArgumentNullException(nameof(installInfo));
 			if (stateChangeAction == null) throw new ArgumentNullException(nameof(stateChangeAction));
 
 			try
@@ -210,7 +210,7 @@ namespace Quavarel.Resilver.Installer
 				_logger.Information("Extracting Waterfox");
 				ZipFile.ExtractToDirectory(files.FirstOrDefault(ef => Path.GetFileName(ef) == "WaterfoxPrep.zip"), _targetDir);
 
-				UpdateWfPrefs(settings);
+				UpdateWfPrefs(installInfo);
 
 				// rename main exe: Quavarel.Resilver.{CleanAppName].exe
 				if (_defaultExe != _targetExe) File.Move(_defaultExe, _targetExe);
@@ -220,16 +220,16 @@ namespace Quavarel.Resilver.Installer
 				File.Copy(!string.IsNullOrEmpty(ShortcutIconFile) ? ShortcutIconFile : files.FirstOrDefault(ef => Path.GetFileName(ef) == DefaultShortcutIconFileName), shortcutIconFilePath, overwrite: true);
 
 				_logger.Information("Creating shortcuts");
-				string shortcutFileName = (string.IsNullOrWhiteSpace(settings.LicenseKey)) ? $"{_shortcutFileName} TRIAL" : _shortcutFileName;
+				string shortcutFileName = (string.IsNullOrWhiteSpace(installInfo.LicenseKey)) ? $"{_shortcutFileName} TRIAL" : _shortcutFileName;
 				CreateShortcut(Environment.SpecialFolder.Desktop, _targetExe, _targetDir, shortcutIconFilePath, shortcutFileName);
 				CreateShortcut(Environment.SpecialFolder.StartMenu, _targetExe, _targetDir, shortcutIconFilePath, shortcutFileName);
 
 				// Silverlight installation
-				if (File.Exists(settings.SlInstallerPath))
+				if (File.Exists(installInfo.SlInstallerPath))
 				{
-					_logger.Information($"Copy Silverlight installer file \"{settings.SlInstallerPath}\"");
+					_logger.Information($"Copy Silverlight installer file \"{installInfo.SlInstallerPath}\"");
 					string slInstallerPath = Path.Combine(_workDir, SlInstallerFileName);
-					File.Copy(settings.SlInstallerPath, slInstallerPath, overwrite: true);
+					File.Copy(installInfo.SlInstallerPath, slInstallerPath, overwrite: true);
 
 					var silInstaller = SilExtractor.InstallSlRuntime(silexPath: files.FirstOrDefault(ef => Path.GetFileName(ef) == "Silext.exe"), fileName: slInstallerPath, targetPath: _workDir);
 					if (silInstaller.IsSuccess)
@@ -252,7 +252,7 @@ namespace Quavarel.Resilver.Installer
 
 				// Write info file
 				_logger.Information($"Writing installinfo");
-				InstallInfoManager.Write(_installInfo, settings);
+				InstallInfoManager.Write(_installInfoFile, installInfo);
 
 				// Final
 				Cleanup();
@@ -278,9 +278,9 @@ namespace Quavarel.Resilver.Installer
 			}
 		}
 
-		public void Uninstall(InstallInfo settings, Action<InstallState> stateChangeAction)
+		public void Uninstall(InstallInfo installInfo, Action<InstallState> stateChangeAction)
 		{
-			if (settings == null) throw new ArgumentNullException(nameof(settings));
+			if (installInfo == null) throw new ArgumentNullException(nameof(installInfo));
 			if (stateChangeAction == null) throw new ArgumentNullException(nameof(stateChangeAction));
 
 			try
@@ -289,7 +289,7 @@ namespace Quavarel.Resilver.Installer
 				stateChangeAction(InstallState.Started);
 
 				ShutdownResilver();
-				string shortcutFileName = string.IsNullOrWhiteSpace(settings.LicenseKey) ? $"{_shortcutFileName} TRIAL" : _shortcutFileName;
+				string shortcutFileName = string.IsNullOrWhiteSpace(installInfo.LicenseKey) ? $"{_shortcutFileName} TRIAL" : _shortcutFileName;
 				string desktopShortcutPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), $"{shortcutFileName}.lnk");
 				string startmenuShortcutPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.StartMenu), $"{shortcutFileName}.lnk");
 				if (File.Exists(desktopShortcutPath)) File.Delete(desktopShortcutPath);
@@ -334,9 +334,9 @@ namespace Quavarel.Resilver.Installer
 				&& new FileInfo(fileName).Length >= 10000000;
 		}
 
-		private void UpdateWfPrefs(InstallInfo settings)
+		private void UpdateWfPrefs(InstallInfo installInfo)
 		{
-			if (string.IsNullOrWhiteSpace(settings.StartupUrl)) return;
+			if (string.IsNullOrWhiteSpace(installInfo.StartupUrl)) return;
 
 			_logger.Information("Updating Waterfox prefences");
 			foreach (var prefPath in Directory.EnumerateFiles(_targetDir, "prefs.js", SearchOption.AllDirectories))
@@ -348,7 +348,7 @@ namespace Quavarel.Resilver.Installer
 					var line = lines[i];
 					if (line.StartsWith("user_pref(\"browser.startup.homepage\""))
 					{
-						line = $"user_pref(\"browser.startup.homepage\", \"{settings.StartupUrl}\");";
+						line = $"user_pref(\"browser.startup.homepage\", \"{installInfo.StartupUrl}\");";
 						lines[i] = line;
 						_logger.Information($"Writing {prefPath}");
 						File.WriteAllLines(prefPath, lines);
