@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Security.Policy;
 
 namespace Quavarel.Resilver.Installer
 {
@@ -50,14 +49,14 @@ namespace Quavarel.Resilver.Installer
 			}
 		}
 
-		internal void Information(string v)
+		internal void Information(string message)
 		{
-			File.AppendAllLines(EnsureFilePath(), new[] { $"{DateTime.UtcNow:yyyy-MM-dd HH:mm:ss:fff} [INF] {v}" });
+			File.AppendAllLines(EnsureFilePath(), new[] { $"{DateTime.UtcNow:yyyy-MM-dd HH:mm:ss:fff} [INF] {message}" });
 		}
 
-		internal void Error(string v)
+		internal void Error(string message)
 		{
-			File.AppendAllLines(EnsureFilePath(), new[] { $"{DateTime.UtcNow:yyyy-MM-dd HH:mm:ss:fff} [ERR] {v}" });
+			File.AppendAllLines(EnsureFilePath(), new[] { $"{DateTime.UtcNow:yyyy-MM-dd HH:mm:ss:fff} [ERR] {message}" });
 		}
 	}
 }
