@@ -96,8 +96,7 @@ namespace Quavarel.Resilver.Installer
             {
                 if (!string.IsNullOrEmpty(_installer.ShortcutIconFile))
                 {
-                    var extractedIcon = new Icon(_installer.ShortcutIconFile);
-                    Icon = extractedIcon;
+                    Icon = new Icon(_installer.ShortcutIconFile);
                 }
             }
             catch

@@ -58,7 +58,7 @@ namespace Quavarel.Resilver.Installer
 			SourceVersion = sourceVersion ?? throw new ArgumentNullException(nameof(sourceVersion));
 			ShortcutIconFile = File.Exists(_shortcutIconFile) ? _shortcutIconFile : string.Empty;
 
-			// Ensure een moderne security protocol wordt gebruikt
+			// Ensure a modern security protocol is used
 			ServicePointManager.SecurityProtocol |= SecurityProtocolType.Tls12;
 		}
 
@@ -187,13 +187,13 @@ namespace Quavarel.Resilver.Installer
 
 			try
 			{
-				_logger.Information($"Install started.");
+				_logger.Information("Install started.");
 				stateChangeAction(InstallState.Started);
 
 				ShutdownResilver();
 				if (Directory.Exists(_targetDir))
 				{
-					_logger.Information($"Cleanup previous installation");
+					_logger.Information("Cleanup previous installation");
 
 					_logger.Backup(); // ensures log survives deletion
 					Directory.Delete(_targetDir, recursive: true);
@@ -210,7 +210,7 @@ namespace Quavarel.Resilver.Installer
 
 				UpdateWfPrefs(installInfo);
 
-				// rename main exe: Quavarel.Resilver.{CleanAppName].exe
+				// rename main exe: Quavarel.Resilver.{CleanAppName}.exe
 				if (_defaultExe != _targetExe) File.Move(_defaultExe, _targetExe);
 
 				_logger.Information("Copying icons");
@@ -239,7 +239,7 @@ namespace Quavarel.Resilver.Installer
 						string pluginsPath = Path.Combine(dataPath, "plugins");
 						if (Directory.Exists(pluginsPath)) Directory.Delete(pluginsPath);
 						Directory.Move(npdllPath, pluginsPath);
-						_logger.Information($"Silverlight installed.");
+						_logger.Information("Silverlight installed.");
 					}
 					else
 					{
@@ -249,7 +249,7 @@ namespace Quavarel.Resilver.Installer
 				}
 
 				// Write info file
-				_logger.Information($"Writing installinfo");
+				_logger.Information("Writing installinfo");
 				InstallInfoManager.Write(_installInfoFile, installInfo);
 
 				// Final
@@ -283,7 +283,7 @@ namespace Quavarel.Resilver.Installer
 
 			try
 			{
-				_logger.Information($"Uninstall started.");
+				_logger.Information("Uninstall started.");
 				stateChangeAction(InstallState.Started);
 
 				ShutdownResilver();
@@ -343,11 +343,9 @@ namespace Quavarel.Resilver.Installer
 
 				for (int i = 0; i < lines.Length; i++)
 				{
-					var line = lines[i];
-					if (line.StartsWith("user_pref(\"browser.startup.homepage\""))
+					if (lines[i].StartsWith("user_pref(\"browser.startup.homepage\""))
 					{
-						line = $"user_pref(\"browser.startup.homepage\", \"{installInfo.StartupUrl}\");";
-						lines[i] = line;
+						lines[i] = $"user_pref(\"browser.startup.homepage\", \"{installInfo.StartupUrl}\");";
 						_logger.Information($"Writing {prefPath}");
 						File.WriteAllLines(prefPath, lines);
 						break;
