@@ -229,8 +229,8 @@ namespace Quavarel.Resilver.Installer
 					string slInstallerPath = Path.Combine(_workDir, SlInstallerFileName);
 					File.Copy(installInfo.SlInstallerPath, slInstallerPath, overwrite: true);
 
-					var silInstaller = SilExtractor.InstallSlRuntime(silexPath: files.FirstOrDefault(ef => Path.GetFileName(ef) == "Silext.exe"), fileName: slInstallerPath, targetPath: _workDir);
-					if (silInstaller.IsSuccess)
+					var slRuntimeResult = SilExtractor.InstallSlRuntime(silexPath: files.FirstOrDefault(ef => Path.GetFileName(ef) == "Silext.exe"), fileName: slInstallerPath, targetPath: _workDir);
+					if (slRuntimeResult.IsSuccess)
 					{
 						// repack 
 						string npdllPath = Path.GetDirectoryName(Directory.EnumerateFiles(_workDir, "npctrl.dll", SearchOption.AllDirectories).FirstOrDefault());
@@ -243,7 +243,7 @@ namespace Quavarel.Resilver.Installer
 					}
 					else
 					{
-						_logger.Error($"Silverlight installation failed. Code {silInstaller.ResultCode}");
+						_logger.Error($"Silverlight installation failed. Code {slRuntimeResult.ResultCode}");
 						throw new InvalidOperationException("Silverlight could not be registered");
 					}
 				}
